@@ -11,7 +11,7 @@ namespace calcLineCount
             {
                 // parameter givven
                 string file;
-                int cnt = 1;
+                int cnt = 0;
                 file = args[0];
                 if (File.Exists(file))
                 {
@@ -39,7 +39,7 @@ namespace calcLineCount
         static void ShowCurrentCnt(string file, int cnt)
         {
             // Adds group separators, e.g. 1234567 prints as "1,234,567" under an en-US culture.
-            WriteOnPreviousConsoleLine(file + ": " + cnt.ToString("###,###,###,###,###,###") + " lines.");
+            WriteOnPreviousConsoleLine(file + ": " + cnt.ToString("###,###,###,###,###,##0") + " lines.");
         }
 
         static void WriteOnPreviousConsoleLine(string str)
