@@ -9,6 +9,7 @@ namespace FindFiles
     {
         static void Main(string[] args)
         {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             string playList = "";
 
             foreach (string s in args)
