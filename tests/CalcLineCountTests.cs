@@ -27,7 +27,7 @@ namespace tests
         {
             string file = Path.GetTempFileName();
             File.WriteAllLines(file, Enumerable.Range(1, lines).Select(i => "line " + i));
-            string session = "calcLineCount" + lines;
+            string session = "calcLineCount" + Path.GetFileNameWithoutExtension(file);
             Assert.NotNull(Tmux($"new-session -d -s {session} -x 200 -y 20 \"dotnet {Dll} {file}\""));
             string screen = "";
             for (int i = 0; i < 200 && !screen.Contains("Press any key to continue..."); i++)
