@@ -10,14 +10,18 @@ namespace tests
 {
     public class FindFilesTests
     {
-        // Runs FindFiles with a recording mplayer.exe first on its PATH; returns the player's arguments, one a line, or null.
+        // Runs FindFiles through setpriv with a recording mplayer.exe first on its PATH; returns the player's arguments, one a line, or null.
         static string RunFindFiles(params string[] args)
         {
             string bin = Directory.CreateTempSubdirectory().FullName;
             string player = Path.Combine(bin, "mplayer.exe");
             File.WriteAllText(player, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"$0.tmp\"; mv \"$0.tmp\" \"$0.args\"\n");
             File.SetUnixFileMode(player, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
-            var start = new ProcessStartInfo("dotnet");
+            var start = new ProcessStartInfo("setpriv");
+            // As root, drop the rights that pass over file modes, so that a locked folder stays locked.
+            if (Environment.IsPrivilegedProcess)
+                start.ArgumentList.Add("--bounding-set=-dac_override,-dac_read_search");
+            start.ArgumentList.Add("dotnet");
             start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "FindFiles.dll"));
             foreach (string arg in args)
                 start.ArgumentList.Add(arg);
@@ -37,6 +41,9 @@ namespace tests
             string[] media = { Path.Combine(folder, "sub", "a.mp4"), Path.Combine(folder, "B.AVI"), Path.Combine(root, "фильм.mkv") };
             foreach (string file in media.Append(Path.Combine(folder, "c.txt")).Append(Path.Combine(root, "d.txt")))
                 File.WriteAllText(file, "");
+            string locked = Directory.CreateDirectory(Path.Combine(folder, "locked")).FullName;
+            File.WriteAllText(Path.Combine(locked, "e.avi"), "");
+            File.SetUnixFileMode(locked, UnixFileMode.None);
             string[] record = RunFindFiles(folder, media[2], Path.Combine(root, "d.txt")).Split('\n');
             Assert.Equal(3, record.Length);
             Assert.Equal("-playlist", record[0]);

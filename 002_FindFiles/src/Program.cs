@@ -62,8 +62,8 @@ namespace FindFiles
         {
             string result = "";
 
-            // Scans every subfolder, and a folder it cannot read throws.
-            string[] files = Directory.GetFiles(s, "*.*", SearchOption.AllDirectories);
+            // Scans every subfolder, hidden ones too, and skips a folder it cannot read.
+            string[] files = Directory.GetFiles(s, "*.*", new EnumerationOptions { RecurseSubdirectories = true, IgnoreInaccessible = true, AttributesToSkip = 0 });
             foreach (string file in files)
             {
                 if (isMedia(file))
